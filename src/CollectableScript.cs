@@ -1,0 +1,27 @@
+/*
+ * When the player touches this object, it reports the object's identity number to the collections
+ * manager and destroys the object.
+ */
+using UnityEngine;
+
+public class CollectableScript : MonoBehaviour
+{
+    // have to make sure these dont overlap
+    void OnCollisionEnter(Collision other)
+    {
+        if (other.gameObject == Managers.Instance.PlayerManager.Player)
+        {
+            int identityNumStartIndex = gameObject.name.IndexOf("(");
+            int identityNumber = 0;
+            if (identityNumStartIndex != -1) {
+                identityNumStartIndex += 1;
+                // Reads exactly one character after the first "(" in the object's name as the
+                // identity; a name with no "(" gives 0.
+                identityNumber = int.Parse(gameObject.name.Substring(identityNumStartIndex, 1));
+            }
+            Managers.Instance.CollectionsManager.collected(identityNumber);
+            
+            Destroy(gameObject);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PlayerManager : MonoBehaviour
+{
+    public GameObject Player;
+    public bool missionsEnabled;
+}

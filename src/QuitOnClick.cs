@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class QuitOnClick : MonoBehaviour
+{
+
+    public void Quit()
+    {
+        Application.Quit();
+    }
+}
