@@ -70,6 +70,7 @@ public class HatCollectionScript : MonoBehaviour
 
     public void putOnHat()
     {
+        if (teddyHead == null) Start();
         transform.SetParent(teddyHead);
         Debug.Log("hat height is: " + currHeight);
         transform.localPosition = new Vector3(0, currHeight, 0);

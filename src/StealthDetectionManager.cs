@@ -181,7 +181,7 @@ public class StealthDetectionManager : MonoBehaviour
         Color color;
         if (percent < 0.5)
         {
-            color = Color.Lerp(Color.yellow, Color.green, percent * 2);
+            color = Color.Lerp(Color.green, Color.yellow, percent * 2);
         }
         else
         {

@@ -1,0 +1,79 @@
+// Stand-in for Unity's audio: AudioClip (a name and a length), AudioSource (plays nothing, but keeps
+// what it would play and how loud in AudioSource.Played, and is "playing" while the clip's length runs
+// in unscaled time, or until Stop when looping) and AudioListener.pause.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public record PlayedSound(GameObject source, string clip, float volume);
+
+    public class AudioClip : Object
+    {
+        public float length { get; }
+
+        public AudioClip(string name, float length)
+        {
+            this.name = name;
+            this.length = length;
+        }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public static List<PlayedSound> Played = new List<PlayedSound>();
+
+        public AudioClip clip;
+        public float pitch = 1f;
+        public bool loop;
+        public bool playOnAwake;
+
+        float m_Volume = 1f;
+        bool m_Playing;
+        float m_PlayEnd;
+
+        public float volume
+        {
+            get { return m_Volume; }
+            set { m_Volume = Mathf.Clamp01(value); }
+        }
+
+        public bool isPlaying
+        {
+            get { return m_Playing && (loop || Time.unscaledTime < m_PlayEnd); }
+        }
+
+        void Awake()
+        {
+            if (playOnAwake)
+                Play();
+        }
+
+        public void Play()
+        {
+            Record(clip, volume);
+            m_Playing = clip != null;
+            if (m_Playing)
+                m_PlayEnd = Time.unscaledTime + clip.length;
+        }
+
+        public void Stop()
+        {
+            m_Playing = false;
+        }
+
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
+        {
+            Record(clip, volume * volumeScale);
+        }
+
+        void Record(AudioClip played, float loudness)
+        {
+            Played.Add(new PlayedSound(gameObject, played != null ? played.name : "(none)", loudness));
+        }
+    }
+
+    public class AudioListener : Behaviour
+    {
+        public static bool pause;
+    }
+}
