@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using TMPro;
 using UnityEngine;
@@ -15,6 +16,9 @@ public static class Host
     static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
     static bool quitCommand;
     static bool loaded;
+    // The game's static fields as they first were: a type initializer runs only once, so each start
+    // puts these back (arrays and lists copied, as the game changes them in place).
+    static readonly Dictionary<FieldInfo, object> initial = new Dictionary<FieldInfo, object>();
 
     // True once `quit` was typed or the game asked to quit.
     public static bool Finished { get { return quitCommand || EngineHost.QuitRequested; } }
@@ -26,7 +30,12 @@ public static class Host
         Scenes.Register();
         foreach (Type t in new[] { typeof(SceneCounter), typeof(CollectionsManagerScript), typeof(HatCollectionScript) })
         {
-            t.TypeInitializer?.Invoke(null, null);
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (f.IsLiteral || f.IsInitOnly) { continue; }
+                if (!initial.ContainsKey(f)) { initial[f] = Copy(f.GetValue(null)); }
+                f.SetValue(null, Copy(initial[f]));
+            }
         }
         Managers.Instance = null;
         SettingsSaveState.Instance = null;
@@ -42,6 +51,13 @@ public static class Host
         }
         EngineHost.Boot(scene);
         UnityEngine.SceneManagement.SceneManager.sceneLoaded += (s, mode) => loaded = true;
+    }
+
+    static object Copy(object value)
+    {
+        if (value is Array array) { return array.Clone(); }
+        if (value is System.Collections.IList) { return Activator.CreateInstance(value.GetType(), value); }
+        return value;
     }
 
     // Runs frames, then releases the inputs; when the last frame loaded a scene, one more frame runs

@@ -59,7 +59,7 @@ public class PlaySound : MonoBehaviour {
 	protected float GetVolume(GameObject receiver) {
 		Agent ag = receiver.GetComponent<Agent> ();
 
-		RaycastHit[] hits = Physics.RaycastAll (transform.position, (receiver.transform.position - transform.position));
+		RaycastHit[] hits = Physics.RaycastAll (transform.position, (receiver.transform.position - transform.position), Vector3.Distance (receiver.transform.position, transform.position));
 
 		float VolumeToPass = BaseVolume;
 		if (AlertsAI && ag != null) {

@@ -19,24 +19,9 @@ namespace UnityEngine
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
+    // Carries nothing: no script reads it.
     public struct AnimatorStateInfo
     {
-        readonly string m_Name;
-
-        public float normalizedTime { get; }
-        public float length { get; }
-
-        internal AnimatorStateInfo(string name, float normalizedTime, float length)
-        {
-            m_Name = name;
-            this.normalizedTime = normalizedTime;
-            this.length = length;
-        }
-
-        public bool IsName(string name)
-        {
-            return name == m_Name;
-        }
     }
 
     public class AnimatorState
@@ -72,13 +57,10 @@ namespace UnityEngine
             public object value;
         }
 
-        public float speed = 1f;
-
         List<AnimatorState> m_States = new List<AnimatorState>();
         List<Transition> m_Transitions = new List<Transition>();
         Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
         Dictionary<string, float> m_Floats = new Dictionary<string, float>();
-        Dictionary<string, int> m_Ints = new Dictionary<string, int>();
         HashSet<string> m_Triggers = new HashSet<string>();
         AnimatorState m_Current;
         float m_Time;
@@ -105,18 +87,7 @@ namespace UnityEngine
         public bool GetBool(string name) { return m_Bools.TryGetValue(name, out bool value) && value; }
         public void SetFloat(string name, float value) { m_Floats[name] = value; }
         public float GetFloat(string name) { return m_Floats.TryGetValue(name, out float value) ? value : 0f; }
-        public void SetInteger(string name, int value) { m_Ints[name] = value; }
-        public int GetInteger(string name) { return m_Ints.TryGetValue(name, out int value) ? value : 0; }
         public void SetTrigger(string name) { m_Triggers.Add(name); }
-        public void ResetTrigger(string name) { m_Triggers.Remove(name); }
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-        {
-            if (m_Current == null)
-                return new AnimatorStateInfo(null, 0f, 0f);
-            float normalized = m_Current.length > 0f ? m_Time / m_Current.length : 1f;
-            return new AnimatorStateInfo(m_Current.name, normalized, m_Current.length);
-        }
 
         // A clone made by Instantiate shares the original's collections: give it its own, and let it
         // start from the default state.
@@ -126,7 +97,6 @@ namespace UnityEngine
             m_Transitions = new List<Transition>(m_Transitions);
             m_Bools = new Dictionary<string, bool>(m_Bools);
             m_Floats = new Dictionary<string, float>(m_Floats);
-            m_Ints = new Dictionary<string, int>(m_Ints);
             m_Triggers = new HashSet<string>(m_Triggers);
             m_Current = null;
             m_Time = 0f;
@@ -138,7 +108,7 @@ namespace UnityEngine
                 Enter(m_States[0]);
         }
 
-        // Frozen (no transitions, no callbacks) while time is stopped or speed is 0.
+        // Frozen (no transitions, no callbacks) while time is stopped.
         void Update()
         {
             if (m_Current == null)
@@ -147,7 +117,7 @@ namespace UnityEngine
                     return;
                 Enter(m_States[0]);
             }
-            float dt = Time.deltaTime * speed;
+            float dt = Time.deltaTime;
             if (dt <= 0f)
                 return;
 
@@ -163,9 +133,8 @@ namespace UnityEngine
 
             Advance(dt);
 
-            var info = GetCurrentAnimatorStateInfo(0);
             foreach (var behaviour in m_Current.behaviours)
-                behaviour.OnStateUpdate(this, info, 0);
+                behaviour.OnStateUpdate(this, new AnimatorStateInfo(), 0);
         }
 
         bool Ready(Transition transition)
@@ -185,15 +154,13 @@ namespace UnityEngine
         {
             if (m_Current != null)
             {
-                var info = GetCurrentAnimatorStateInfo(0);
                 foreach (var behaviour in m_Current.behaviours)
-                    behaviour.OnStateExit(this, info, 0);
+                    behaviour.OnStateExit(this, new AnimatorStateInfo(), 0);
             }
             m_Current = state;
             m_Time = 0f;
-            var entered = GetCurrentAnimatorStateInfo(0);
             foreach (var behaviour in state.behaviours)
-                behaviour.OnStateEnter(this, entered, 0);
+                behaviour.OnStateEnter(this, new AnimatorStateInfo(), 0);
         }
 
         // Moves the state's time on by dt and sends the events whose time lies in [old time, new time).

@@ -25,7 +25,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float pitch = 1f;
         public bool loop;
-        public bool playOnAwake;
 
         float m_Volume = 1f;
         bool m_Playing;
@@ -40,12 +39,6 @@ namespace UnityEngine
         public bool isPlaying
         {
             get { return m_Playing && (loop || Time.unscaledTime < m_PlayEnd); }
-        }
-
-        void Awake()
-        {
-            if (playOnAwake)
-                Play();
         }
 
         public void Play()

@@ -72,9 +72,6 @@ namespace UnityEngine
         Transform transformValue;
 
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name, params Type[] componentTypes)
         {
@@ -99,9 +96,6 @@ namespace UnityEngine
                 return p == null || p.gameObject.activeInHierarchy;
             }
         }
-        public Scene scene { get { return SceneManager.GetActiveScene(); } }
-
-        public bool CompareTag(string t) { return tag == t; }
 
         public void SetActive(bool value)
         {
@@ -134,10 +128,7 @@ namespace UnityEngine
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type needed in new[] { r.m_Type0, r.m_Type1 })
-                {
-                    if (needed != null && GetComponent(needed) == null) AddComponent(needed);
-                }
+                if (r.m_Type0 != null && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             }
             Component c = (Component)Activator.CreateInstance(type, true);
             c.gameObjectValue = this;
@@ -151,19 +142,19 @@ namespace UnityEngine
         public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c)); }
         public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>()
         {
             List<T> found = new List<T>();
-            Collect(this, found, includeInactive);
+            Collect(this, found);
             return found.ToArray();
         }
 
-        static void Collect<T>(GameObject go, List<T> found, bool includeInactive)
+        static void Collect<T>(GameObject go, List<T> found)
         {
             found.AddRange(go.components.OfType<T>());
             foreach (Transform child in go.transform.children.ToList())
             {
-                if (includeInactive || child.gameObject.activeSelf) Collect(child.gameObject, found, includeInactive);
+                if (child.gameObject.activeSelf) Collect(child.gameObject, found);
             }
         }
 
@@ -179,7 +170,7 @@ namespace UnityEngine
             return default(T);
         }
 
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        public void SendMessage(string methodName, object value = null)
         {
             if (destroyed) return;
             foreach (Behaviour b in components.OfType<Behaviour>().ToList())
@@ -197,11 +188,7 @@ namespace UnityEngine
         {
             return EngineHost.objects.Where(g => g.tag == tag && !g.prefab && g.activeInHierarchy).ToArray();
         }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
     }
-
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public class Component : Object
     {
@@ -210,16 +197,12 @@ namespace UnityEngine
         public GameObject gameObject { get { return gameObjectValue; } }
         public Transform transform { get { return gameObjectValue.transform; } }
         public override string name { get { return gameObjectValue.name; } set { gameObjectValue.name = value; } }
-        public string tag { get { return gameObjectValue.tag; } set { gameObjectValue.tag = value; } }
 
         public bool CompareTag(string t) { return gameObjectValue.tag == t; }
         public T GetComponent<T>() { return gameObjectValue.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObjectValue.GetComponent(type); }
         public T[] GetComponents<T>() { return gameObjectValue.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return gameObjectValue.GetComponentInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObjectValue.GetComponentsInChildren<T>(includeInactive); }
+        public T[] GetComponentsInChildren<T>() { return gameObjectValue.GetComponentsInChildren<T>(); }
         public T GetComponentInParent<T>() { return gameObjectValue.GetComponentInParent<T>(); }
-        public void SendMessage(string methodName, object value = null) { gameObjectValue.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -259,8 +242,6 @@ namespace UnityEngine
             return StartCoroutine((IEnumerator)m.Invoke(this, null));
         }
 
-        public void StopAllCoroutines() { EngineHost.StopCoroutines(this); }
-
         public static void print(object message) { Debug.Log(message); }
     }
 
@@ -273,8 +254,6 @@ namespace UnityEngine
             return instance;
         }
     }
-
-    public enum Space { World, Self }
 
     public class Transform : Component, IEnumerable
     {
@@ -305,11 +284,10 @@ namespace UnityEngine
             get { return parentValue == null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale); }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(up, value) * rotation; } }
+        public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Transform root { get { return parentValue == null ? this : parentValue.root; } }
         public int childCount { get { return children.Count; } }
@@ -351,27 +329,18 @@ namespace UnityEngine
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
         public Vector3 InverseTransformPoint(Vector3 p) { return Divide(Quaternion.Inverse(rotation) * (p - position), lossyScale); }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self)
+        public void Translate(Vector3 translation)
         {
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
+            position += TransformDirection(translation);
         }
 
         public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            rotation = relativeTo == Space.Self ? rotation * q : q * rotation;
-        }
-
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
+        public void Rotate(Vector3 axis, float angle)
         {
             Quaternion q = Quaternion.AngleAxis(angle, axis);
-            rotation = relativeTo == Space.Self ? rotation * q : q * rotation;
+            rotation = rotation * q;
         }
 
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
@@ -388,8 +357,6 @@ namespace UnityEngine
             Vector3 direction = target - position;
             if (direction.sqrMagnitude > 1e-10f) rotation = Quaternion.LookRotation(direction, worldUp);
         }
-
-        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 
         public void SetPositionAndRotation(Vector3 p, Quaternion r)
         {
@@ -469,7 +436,7 @@ namespace UnityEngine
     {
         static float scale = 1f;
         public static float timeScale { get { return scale; } set { scale = Mathf.Max(0f, value); } }
-        public static float fixedDeltaTime { get { return EngineHost.FrameStep; } set { } }
+        public static float fixedDeltaTime { get { return EngineHost.FrameStep; } }
         public static float deltaTime { get { return EngineHost.FrameStep * scale; } }
         public static float unscaledDeltaTime { get { return EngineHost.FrameStep; } }
         public static float time { get; internal set; }
@@ -479,9 +446,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Escape, Space, Return, Tab, LeftShift, RightShift, LeftControl, UpArrow, DownArrow, LeftArrow, RightArrow,
-        Mouse0, Mouse1, Mouse2
+        None, A, D, E, S, Z
     }
 
     public static class Input
@@ -497,23 +462,7 @@ namespace UnityEngine
 
         internal static void Clear() { held.Clear(); previous.Clear(); }
 
-        static string KeyName(KeyCode key)
-        {
-            switch (key)
-            {
-                case KeyCode.LeftShift: return "left shift";
-                case KeyCode.RightShift: return "right shift";
-                case KeyCode.LeftControl: return "left ctrl";
-                case KeyCode.UpArrow: return "up";
-                case KeyCode.DownArrow: return "down";
-                case KeyCode.LeftArrow: return "left";
-                case KeyCode.RightArrow: return "right";
-                case KeyCode.Mouse0: return "mouse 0";
-                case KeyCode.Mouse1: return "mouse 1";
-                case KeyCode.Mouse2: return "mouse 2";
-                default: return key.ToString().ToLowerInvariant();
-            }
-        }
+        static string KeyName(KeyCode key) { return key.ToString().ToLowerInvariant(); }
 
         static bool Held(string name) { return held.TryGetValue(name, out float v) && v != 0; }
 
@@ -522,22 +471,19 @@ namespace UnityEngine
         public static bool GetKeyUp(string name) { return !Held(name) && previous.Contains(name); }
         public static bool GetKey(KeyCode key) { return GetKey(KeyName(key)); }
         public static bool GetKeyDown(KeyCode key) { return GetKeyDown(KeyName(key)); }
-        public static bool GetKeyUp(KeyCode key) { return GetKeyUp(KeyName(key)); }
-        public static bool GetMouseButton(int button) { return GetKey("mouse " + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown("mouse " + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp("mouse " + button); }
         public static bool GetButton(string name) { return GetKey(name); }
         public static bool GetButtonDown(string name) { return GetKeyDown(name); }
-        public static bool GetButtonUp(string name) { return GetKeyUp(name); }
         public static float GetAxis(string name) { return held.TryGetValue(name, out float v) ? v : 0f; }
         public static float GetAxisRaw(string name) { return GetAxis(name); }
     }
 
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, LinuxPlayer, LinuxEditor }
+    public enum RuntimePlatform { WindowsPlayer, WindowsEditor, LinuxPlayer }
 
     public static class Application
     {
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+        public static RuntimePlatform platform { get; } = RuntimePlatform.LinuxPlayer;
         public static void Quit() { EngineHost.QuitRequested = true; }
     }
 
@@ -548,10 +494,10 @@ namespace UnityEngine
             if (EngineHost.LogToConsole) Console.Error.WriteLine(level + message);
         }
 
-        public static void Log(object message, Object context = null) { Write("", message); }
+        public static void Log(object message) { Write("", message); }
         public static void LogWarning(object message, Object context = null) { Write("Warning: ", message); }
-        public static void LogError(object message, Object context = null) { Write("Error: ", message); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f, bool depthTest = true) { }
+        public static void LogError(object message) { Write("Error: ", message); }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color = default) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f, bool depthTest = true) { }
     }
 
@@ -575,9 +521,7 @@ namespace UnityEngine
     public sealed class RequireComponent : Attribute
     {
         public Type m_Type0;
-        public Type m_Type1;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
     }
 
     // The stand-in's own class: the host builds scenes, runs frames and holds input through it.
@@ -608,7 +552,6 @@ namespace UnityEngine
             if (!Input.held.ContainsKey(input)) Input.previous.Remove(input);
             Input.held[input] = value;
         }
-        public static void Release(string input) { Input.held.Remove(input); }
         public static void ReleaseAll() { Input.held.Clear(); }
 
         public static void MakePrefab(GameObject go)
@@ -896,17 +839,11 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
         public int buildIndex { get; internal set; }
-        public string name { get { return "Scene" + buildIndex; } }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            return EngineHost.Objects.Where(g => g.transform.parent == null && !g.keptOnLoad).ToArray();
-        }
     }
 
     public static class SceneManager
@@ -940,7 +877,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void Invoke() { foreach (UnityAction a in listeners.ToList()) a(); }
     }
 
@@ -948,7 +884,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in listeners.ToList()) a(arg0); }
     }
 }

@@ -17,8 +17,6 @@ namespace UnityEngine.PostProcessing
         public struct ChannelMixerSettings
         {
             public Vector3 red;
-            public Vector3 green;
-            public Vector3 blue;
         }
 
         public struct Settings
@@ -30,9 +28,7 @@ namespace UnityEngine.PostProcessing
         {
             channelMixer = new ChannelMixerSettings
             {
-                red = new Vector3(1f, 0f, 0f),
-                green = new Vector3(0f, 1f, 0f),
-                blue = new Vector3(0f, 0f, 1f)
+                red = new Vector3(1f, 0f, 0f)
             }
         };
     }
@@ -79,7 +75,6 @@ namespace UnityStandardAssets.CrossPlatformInput
     {
         public static bool GetButton(string name) { return Input.GetButton(name); }
         public static bool GetButtonDown(string name) { return Input.GetButtonDown(name); }
-        public static bool GetButtonUp(string name) { return Input.GetButtonUp(name); }
         public static float GetAxis(string name) { return Input.GetAxis(name); }
         public static float GetAxisRaw(string name) { return Input.GetAxisRaw(name); }
     }

@@ -8,25 +8,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
-
-    [Flags]
-    public enum RigidbodyConstraints
-    {
-        None = 0,
-        FreezePositionX = 2,
-        FreezePositionY = 4,
-        FreezePositionZ = 8,
-        FreezeRotationX = 16,
-        FreezeRotationY = 32,
-        FreezeRotationZ = 64,
-        FreezePosition = 14,
-        FreezeRotation = 112,
-        FreezeAll = 126
-    }
-
     public abstract class Collider : Component
     {
         public bool enabled { get; set; } = true;
@@ -65,7 +46,7 @@ namespace UnityEngine
         internal abstract bool ContainsPoint(Vector3 point);
 
         // Nearest entry of the ray (unit direction) into the shape, at a distance of 0 or more.
-        internal abstract bool RayTest(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal);
+        internal abstract bool RayTest(Vector3 origin, Vector3 direction, out float distance);
 
         internal bool Live
         {
@@ -129,7 +110,7 @@ namespace UnityEngine
             return true;
         }
 
-        internal override bool RayTest(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
+        internal override bool RayTest(Vector3 origin, Vector3 direction, out float distance)
         {
             // In local space the distance along the ray stays the same, as the map is affine.
             Vector3 o = ToLocal(origin) - center;
@@ -138,9 +119,7 @@ namespace UnityEngine
             float near = float.NegativeInfinity;
             float far = float.PositiveInfinity;
             int axis = -1;
-            float sign = 0f;
             distance = 0f;
-            normal = Vector3.zero;
             for (int k = 0; k < 3; k++)
             {
                 if (Math.Abs(d[k]) < 1e-12f)
@@ -163,7 +142,6 @@ namespace UnityEngine
                 {
                     near = t1;
                     axis = k;
-                    sign = d[k] > 0f ? -1f : 1f;
                 }
                 far = Math.Min(far, t2);
             }
@@ -171,10 +149,7 @@ namespace UnityEngine
             {
                 return false;
             }
-            Vector3 n = Vector3.zero;
-            n[axis] = sign / NonZero(transform.lossyScale[axis]);
             distance = near;
-            normal = (transform.rotation * n).normalized;
             return true;
         }
 
@@ -212,16 +187,9 @@ namespace UnityEngine
             return (point - WorldCenter).magnitude <= WorldRadius + 1e-4f;
         }
 
-        internal override bool RayTest(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
+        internal override bool RayTest(Vector3 origin, Vector3 direction, out float distance)
         {
-            Vector3 c = WorldCenter;
-            normal = Vector3.zero;
-            if (!Physics.RaySphere(origin, direction, c, WorldRadius, out distance))
-            {
-                return false;
-            }
-            normal = (origin + direction * distance - c).normalized;
-            return true;
+            return Physics.RaySphere(origin, direction, WorldCenter, WorldRadius, out distance);
         }
     }
 
@@ -230,15 +198,15 @@ namespace UnityEngine
         public Vector3 center = Vector3.zero;
         public float radius = 0.5f;
         public float height = 2f;
-        public int direction = 1;
 
+        // Upright: along the object's Y axis.
         internal float WorldRadius
         {
             get
             {
                 Vector3 s = transform.lossyScale;
-                float a = Math.Abs(s[(direction + 1) % 3]);
-                float b = Math.Abs(s[(direction + 2) % 3]);
+                float a = Math.Abs(s.z);
+                float b = Math.Abs(s.x);
                 return radius * Math.Max(a, b);
             }
         }
@@ -246,10 +214,8 @@ namespace UnityEngine
         // The segment between the centers of the two end spheres, in world space.
         internal void Segment(out Vector3 a, out Vector3 b)
         {
-            Vector3 axis = Vector3.zero;
-            axis[direction] = 1f;
-            axis = transform.rotation * axis;
-            float half = Math.Max(0f, height * Math.Abs(transform.lossyScale[direction]) * 0.5f - WorldRadius);
+            Vector3 axis = transform.rotation * Vector3.up;
+            float half = Math.Max(0f, height * Math.Abs(transform.lossyScale.y) * 0.5f - WorldRadius);
             Vector3 c = ToWorld(center);
             a = c - axis * half;
             b = c + axis * half;
@@ -269,12 +235,11 @@ namespace UnityEngine
             return (point - ClosestOnSegment(point, a, b)).magnitude <= WorldRadius + 1e-4f;
         }
 
-        internal override bool RayTest(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
+        internal override bool RayTest(Vector3 origin, Vector3 direction, out float distance)
         {
             Segment(out Vector3 a, out Vector3 b);
             float r = WorldRadius;
             distance = float.PositiveInfinity;
-            normal = Vector3.zero;
             float t;
             // The capsule is the union of its body cylinder and two end spheres: the first entry
             // into any of them is the entry into the capsule.
@@ -308,13 +273,7 @@ namespace UnityEngine
                     }
                 }
             }
-            if (float.IsPositiveInfinity(distance))
-            {
-                return false;
-            }
-            Vector3 p = origin + direction * distance;
-            normal = (p - ClosestOnSegment(p, a, b)).normalized;
-            return true;
+            return !float.IsPositiveInfinity(distance);
         }
 
         private static Vector3 ClosestOnSegment(Vector3 p, Vector3 a, Vector3 b)
@@ -333,110 +292,36 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
         public bool freezeRotation { get; set; }
-        public RigidbodyConstraints constraints { get; set; }
 
-        // Forces (already divided by mass at step time) and the MovePosition target, applied at
-        // the next physics step.
+        // Forces (already divided by mass at step time), applied at the next physics step.
         internal Vector3 pendingForce;
-        internal Vector3 pendingAcceleration;
-        internal bool hasTarget;
-        internal Vector3 target;
 
-        public Vector3 position
-        {
-            get { return transform.position; }
-            set { transform.position = value; }
-        }
-
-        public Quaternion rotation
-        {
-            get { return transform.rotation; }
-            set { transform.rotation = value; }
-        }
-
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        public void AddForce(Vector3 force)
         {
             if (isKinematic)
             {
                 return;
             }
-            switch (mode)
-            {
-                case ForceMode.Force:
-                    pendingForce += force;
-                    break;
-                case ForceMode.Acceleration:
-                    pendingAcceleration += force;
-                    break;
-                case ForceMode.Impulse:
-                    velocity += force / Math.Max(mass, 1e-6f);
-                    break;
-                case ForceMode.VelocityChange:
-                    velocity += force;
-                    break;
-            }
+            pendingForce += force;
         }
 
         // Only the linear part: no torque is simulated.
-        public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force)
+        public void AddForceAtPosition(Vector3 force, Vector3 position)
         {
-            AddForce(force, mode);
-        }
-
-        // A kinematic body goes there at once; a dynamic one moves there at the next step,
-        // stopping at whatever solid collider is in the way.
-        public void MovePosition(Vector3 position)
-        {
-            if (isKinematic)
-            {
-                transform.position = position;
-                return;
-            }
-            hasTarget = true;
-            target = position;
+            AddForce(force);
         }
     }
 
     public struct RaycastHit
     {
         public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; internal set; }
-
-        public Rigidbody rigidbody
-        {
-            get { return collider != null ? collider.attachedRigidbody : null; }
-        }
-
-        // As Unity: the body's transform when the collider has one, else the collider's own.
-        public Transform transform
-        {
-            get
-            {
-                if (collider == null)
-                {
-                    return null;
-                }
-                Rigidbody body = collider.attachedRigidbody;
-                return body != null ? body.transform : collider.transform;
-            }
-        }
-    }
-
-    public struct ContactPoint
-    {
-        public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
-        public Collider thisCollider { get; internal set; }
-        public Collider otherCollider { get; internal set; }
     }
 
     // What one side of a collision is told about the other side.
@@ -446,16 +331,10 @@ namespace UnityEngine
         public Rigidbody rigidbody { get; internal set; }
         public Vector3 impulse { get; internal set; }
         public Vector3 relativeVelocity { get; internal set; }
-        public ContactPoint[] contacts { get; internal set; }
 
         public GameObject gameObject
         {
             get { return rigidbody != null ? rigidbody.gameObject : collider.gameObject; }
-        }
-
-        public Transform transform
-        {
-            get { return gameObject.transform; }
         }
     }
 
@@ -463,34 +342,17 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Vector3 moveDirection { get; internal set; }
-        public float moveLength { get; internal set; }
-        public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
-
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
     }
 
     public static class Physics
     {
-        public const int DefaultRaycastLayers = -5;
+        public static Vector3 gravity { get; } = new Vector3(0f, -9.81f, 0f);
 
-        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
-
-        // layerMask is accepted and ignored: the stand-in has no layers.
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Raycast(origin, direction, out RaycastHit hit, maxDistance, layerMask, queryTriggerInteraction);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity)
         {
             hitInfo = new RaycastHit();
             bool found = false;
-            foreach (RaycastHit hit in Cast(origin, direction, maxDistance, queryTriggerInteraction))
+            foreach (RaycastHit hit in Cast(origin, direction, maxDistance))
             {
                 if (!found || hit.distance < hitInfo.distance)
                 {
@@ -501,49 +363,33 @@ namespace UnityEngine
             return found;
         }
 
-        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity)
         {
-            return Raycast(ray.origin, ray.direction, out RaycastHit hit, maxDistance, layerMask, queryTriggerInteraction);
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
+            return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance);
         }
 
         // Every collider on the ray, nearest first.
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity)
         {
-            List<RaycastHit> hits = Cast(origin, direction, maxDistance, queryTriggerInteraction);
+            List<RaycastHit> hits = Cast(origin, direction, maxDistance);
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits.ToArray();
         }
 
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity)
         {
-            return RaycastAll(ray.origin, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
+            return RaycastAll(ray.origin, ray.direction, maxDistance);
         }
 
-        public static bool Linecast(Vector3 start, Vector3 end,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Linecast(start, end, out RaycastHit hit, layerMask, queryTriggerInteraction);
-        }
-
-        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo)
         {
             Vector3 d = end - start;
-            return Raycast(start, d, out hitInfo, d.magnitude, layerMask, queryTriggerInteraction);
+            return Raycast(start, d, out hitInfo, d.magnitude);
         }
 
-        // Hits of every usable collider. Skipped: triggers (unless asked for), disabled colliders,
+        // Hits of every usable collider. Skipped: triggers, disabled colliders,
         // inactive objects, and colliders the ray starts inside of or on the surface of.
-        private static List<RaycastHit> Cast(Vector3 origin, Vector3 direction, float maxDistance, QueryTriggerInteraction query)
+        private static List<RaycastHit> Cast(Vector3 origin, Vector3 direction, float maxDistance)
         {
             List<RaycastHit> hits = new List<RaycastHit>();
             float len = direction.magnitude;
@@ -554,15 +400,14 @@ namespace UnityEngine
             Vector3 dir = direction / len;
             foreach (Collider c in EngineHost.All<Collider>())
             {
-                if (!c.Live || (c.isTrigger && query != QueryTriggerInteraction.Collide) || c.ContainsPoint(origin))
+                if (!c.Live || c.isTrigger || c.ContainsPoint(origin))
                 {
                     continue;
                 }
-                if (c.RayTest(origin, dir, out float distance, out Vector3 normal) && distance <= maxDistance)
+                if (c.RayTest(origin, dir, out float distance) && distance <= maxDistance)
                 {
                     RaycastHit hit = new RaycastHit();
                     hit.point = origin + dir * distance;
-                    hit.normal = normal;
                     hit.distance = distance;
                     hit.collider = c;
                     hits.Add(hit);
@@ -707,22 +552,12 @@ namespace UnityEngine
                 v += Physics.gravity * dt;
             }
             v *= Math.Max(0f, 1f - body.drag * dt);
-            v += (body.pendingForce / mass + body.pendingAcceleration) * dt;
+            v += body.pendingForce / mass * dt;
             body.pendingForce = Vector3.zero;
-            body.pendingAcceleration = Vector3.zero;
-            RigidbodyConstraints frozen = body.constraints;
-            if ((frozen & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0f;
-            if ((frozen & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0f;
-            if ((frozen & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0f;
             body.velocity = v;
             m.velocity = v;
 
             Vector3 move = v * dt;
-            if (body.hasTarget)
-            {
-                move += body.target - body.transform.position;
-                body.hasTarget = false;
-            }
             if (move.sqrMagnitude == 0f)
             {
                 return m;
@@ -812,13 +647,6 @@ namespace UnityEngine
                 ControllerColliderHit hit = new ControllerColliderHit();
                 hit.collider = blocker;
                 hit.moveDirection = move.normalized;
-                hit.moveLength = done.magnitude;
-                Vector3 n = Vector3.zero;
-                n[k] = move[k] > 0f ? -1f : 1f;
-                hit.normal = n;
-                Bounds b = blocker.bounds;
-                Vector3 c = body.transform.position;
-                hit.point = Vector3.Min(Vector3.Max(c, b.min), b.max);
                 controllerHits.Add(new KeyValuePair<GameObject, ControllerColliderHit>(body.gameObject, hit));
             }
             return m;
@@ -877,39 +705,17 @@ namespace UnityEngine
             if (rb != null && !rb.isKinematic) mass = Math.Max(mass, rb.mass);
             Vector3 va = VelocityOf(ra, velocities);
             Vector3 vb = VelocityOf(rb, velocities);
-            SendSide(p.a, "OnCollision" + phase, MakeCollision(p.a, p.b, va - vb, mass));
-            SendSide(p.b, "OnCollision" + phase, MakeCollision(p.b, p.a, vb - va, mass));
+            SendSide(p.a, "OnCollision" + phase, MakeCollision(p.b, va - vb, mass));
+            SendSide(p.b, "OnCollision" + phase, MakeCollision(p.a, vb - va, mass));
         }
 
-        private static Collision MakeCollision(Collider self, Collider other, Vector3 relative, float mass)
+        private static Collision MakeCollision(Collider other, Vector3 relative, float mass)
         {
             Collision collision = new Collision();
             collision.collider = other;
             collision.rigidbody = other.attachedRigidbody;
             collision.relativeVelocity = relative;
             collision.impulse = relative * mass;
-            // One contact: the middle of the overlap of the two boxes, its normal along the axis
-            // of least overlap, pointing toward this side.
-            self.GetBox(out Vector3 amin, out Vector3 amax);
-            other.GetBox(out Vector3 bmin, out Vector3 bmax);
-            Vector3 lo = Vector3.Max(amin, bmin);
-            Vector3 hi = Vector3.Min(amax, bmax);
-            int axis = 0;
-            for (int k = 1; k < 3; k++)
-            {
-                if (hi[k] - lo[k] < hi[axis] - lo[axis])
-                {
-                    axis = k;
-                }
-            }
-            Vector3 normal = Vector3.zero;
-            normal[axis] = (amin[axis] + amax[axis]) >= (bmin[axis] + bmax[axis]) ? 1f : -1f;
-            ContactPoint contact = new ContactPoint();
-            contact.point = (lo + hi) * 0.5f;
-            contact.normal = normal;
-            contact.thisCollider = self;
-            contact.otherCollider = other;
-            collision.contacts = new[] { contact };
             return collision;
         }
 

@@ -35,7 +35,6 @@ namespace UnityEngine.UI
 
     public class Image : Graphic
     {
-        public float fillAmount = 1f;
     }
 
     public class Selectable : Behaviour
@@ -118,9 +117,6 @@ namespace UnityEngine.EventSystems
 {
     public class BaseEventData
     {
-        public BaseEventData(EventSystem eventSystem)
-        {
-        }
     }
 
     public class EventSystem : MonoBehaviour
@@ -178,9 +174,6 @@ namespace UnityEngine.EventSystems
     public class StandaloneInputModule : MonoBehaviour
     {
         public string submitButton = "Submit";
-        public string cancelButton = "Cancel";
-        public string horizontalAxis = "Horizontal";
-        public string verticalAxis = "Vertical";
 
         // Runs only while enabled on an active object: the submit button clicks the selected
         // button if it is shown and can be used.
