@@ -446,6 +446,16 @@ public class RuleTests
         Assert.Contains("sound Book book_thud 0.50", screen);
         Near(Vector3.right, roomba.forward);
         Near(Vector3.forward, adult.forward);
+
+        // A damping wall beyond the listener does not damp: the roomba 3.5 m west of the book and
+        // raised 0.3 m, so the ray on past it would reach the wall, hears 1 * 5 / 3.5 and turns to
+        // face the book (east).
+        roomba.position = At(-7, 0.3f, -3);
+        roomba.rotation = Quaternion.identity;
+        book.position = At(-3.5f, 2, -3);
+        book.GetComponent<Rigidbody>().velocity = Vector3.zero;
+        Run("run 60");
+        Near(Vector3.right, roomba.forward);
     }
 
     // ---- 8. SpriteTranslator by device ----
