@@ -9,6 +9,7 @@ using System.Text;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.PostProcessing;
 using UnityEngine.UI;
 
 public static class Host
@@ -92,6 +93,9 @@ public static class Host
                 return Click(rest);
             case "set":
                 return Set(rest);
+            case "show":
+                if (words.Count < 2) { return "error: show NAME [NAME ...]"; }
+                return string.Join("\n", words.Skip(1).Select(Show));
             case "quit":
                 quitCommand = true;
                 return null;
@@ -179,7 +183,7 @@ public static class Host
                 if (text.Length > 0) { sb.Append(go.name).Append(": ").Append(text).Append('\n'); }
                 if (c is Button b && b.enabled) { controls.Add(go.name); }
                 if (c is Slider s && s.enabled) { controls.Add(go.name + "=" + s.value.ToString("0.##", Inv)); }
-                if (c is Toggle g && g.enabled) { controls.Add(go.name + "=" + (g.isOn ? "on" : "off")); }
+                if (c is Toggle g && g.enabled) { controls.Add(go.name + "=" + OnOff(g.isOn)); }
             }
         }
         if (controls.Count > 0) { sb.Append("buttons: ").Append(string.Join(" ", controls)).Append('\n'); }
@@ -218,8 +222,7 @@ public static class Host
         if (teddy == null) { teddy = EngineHost.Objects.FirstOrDefault(g => g.GetComponent<CharacterController>() != null); }
         CharacterController cc = teddy != null ? teddy.GetComponent<CharacterController>() : null;
         if (cc == null) { return; }
-        Vector3 p = teddy.transform.position;
-        sb.Append("teddy: (").Append(p.x.ToString("0.00", Inv)).Append(", ").Append(p.y.ToString("0.00", Inv)).Append(", ").Append(p.z.ToString("0.00", Inv)).Append(')');
+        sb.Append("teddy: ").Append(Triple(teddy.transform.position));
         var flags = new (bool on, string name)[]
         {
             (cc.m_grounded, "grounded"), (cc.jumping(), "jumping"), (cc.m_gliding, "gliding"), (cc.m_diving, "diving"),
@@ -228,6 +231,63 @@ public static class Host
         };
         foreach (var f in flags) { if (f.on) { sb.Append(' ').Append(f.name); } }
         sb.Append('\n');
+    }
+
+    // "(x, y, z)", two decimals.
+    static string Triple(Vector3 v)
+    {
+        return "(" + v.x.ToString("0.00", Inv) + ", " + v.y.ToString("0.00", Inv) + ", " + v.z.ToString("0.00", Inv) + ")";
+    }
+
+    // What the renderer would show of every object of that name, active or not: where it is, its
+    // parent, and the state of its renderer, light, image, canvas group, line, rigidbody and post-processing.
+    static string Show(string name)
+    {
+        List<string> lines = new List<string>();
+        foreach (GameObject go in EngineHost.Objects.Where(g => g.name == name))
+        {
+            List<string> parts = new List<string>
+            {
+                name + ": " + (go.activeInHierarchy ? "active" : "inactive") + " at " + Triple(go.transform.position)
+                    + " facing " + go.transform.eulerAngles.y.ToString("0", Inv)
+            };
+            if (go.transform.parent != null) { parts.Add("in " + go.transform.parent.name); }
+            Renderer renderer = go.GetComponent<Renderer>();
+            if (renderer != null) { parts.Add("material " + (renderer.material != null ? renderer.material.name : "none") + (renderer.enabled ? "" : " hidden")); }
+            Light light = go.GetComponent<Light>();
+            if (light != null) { parts.Add("light " + OnOff(light.enabled)); }
+            Image image = go.GetComponent<Image>();
+            if (image != null)
+            {
+                RectTransform rect = go.GetComponent<RectTransform>();
+                Vector2 size = rect != null ? rect.sizeDelta : default(Vector2);
+                parts.Add("colour " + Triple(new Vector3(image.color.r, image.color.g, image.color.b)));
+                parts.Add("size " + size.x.ToString("0.0", Inv) + " x " + size.y.ToString("0.0", Inv));
+            }
+            CanvasGroup group = go.GetComponent<CanvasGroup>();
+            if (group != null) { parts.Add("alpha " + group.alpha.ToString("0.00", Inv)); }
+            LineRenderer line = go.GetComponent<LineRenderer>();
+            if (line != null) { parts.Add("line " + OnOff(line.enabled) + (line.enabled ? " from " + Triple(line.GetPosition(0)) + " to " + Triple(line.GetPosition(1)) : "")); }
+            Rigidbody body = go.GetComponent<Rigidbody>();
+            if (body != null) { parts.Add("drag " + body.drag.ToString("0.00", Inv)); }
+            PostProcessingProfile profile = go.GetComponent<PostProcessingBehaviour>()?.profile;
+            if (profile != null)
+            {
+                parts.Add("antialiasing " + OnOff(profile.antialiasing.enabled));
+                parts.Add("ambient occlusion " + OnOff(profile.ambientOcclusion.enabled));
+                parts.Add("colour grading " + OnOff(profile.colorGrading.enabled));
+                parts.Add("reflections " + OnOff(profile.screenSpaceReflection.enabled));
+                parts.Add("chromatic aberration " + profile.chromaticAberration.settings.intensity.ToString("0.00", Inv));
+                parts.Add("vignette " + profile.vignette.settings.intensity.ToString("0.00", Inv));
+            }
+            lines.Add(string.Join(", ", parts));
+        }
+        return lines.Count > 0 ? string.Join("\n", lines) : name + ": none";
+    }
+
+    static string OnOff(bool on)
+    {
+        return on ? "on" : "off";
     }
 
     // Same sound from the same object at the same volume counted once, "xN" when repeated.

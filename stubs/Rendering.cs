@@ -40,15 +40,27 @@ namespace UnityEngine
     {
     }
 
-    // Nothing reads the line back, so it keeps nothing.
+    // Keeps its points, which the host shows (the array replaced, never written into, as above); the
+    // width is not kept.
     public class LineRenderer : Renderer
     {
+        Vector3[] m_Positions = new Vector3[2];
+
         public void SetPosition(int index, Vector3 position)
         {
+            var list = (Vector3[])m_Positions.Clone();
+            list[index] = position;
+            m_Positions = list;
         }
 
         public void SetPositions(Vector3[] positions)
         {
+            m_Positions = (Vector3[])positions.Clone();
+        }
+
+        public Vector3 GetPosition(int index)
+        {
+            return m_Positions[index];
         }
 
         public void SetWidth(float start, float end)
