@@ -144,7 +144,7 @@ public class SettingsManager : MonoBehaviour {
 
 	// Grabbers for UI
 	public float getMouseSensitivity () {
-		return mouseSensitivityX;
+		return Mathf.Abs (mouseSensitivityX);
 	}
 
 	public bool getCameraInversion () {

@@ -343,16 +343,17 @@ public class JobTests
         string panel = Play("run 1 Pause", "click PauseSettingsButton");
         Assert.Contains("SensitivitySlider=5 ToggleCameraInverted=off ToggleCameraAssist=off ToggleAntiAliasing=on ToggleAmbientOcclusion=on ToggleColorGrading=on ToggleScreenSpaceReflections=on", panel);
         Assert.Contains("selected: SensitivitySlider", panel);
-        Play("set SensitivitySlider 8", "set ToggleAntiAliasing off");
+        Play("set ToggleCameraInverted on", "set SensitivitySlider 8", "set ToggleAntiAliasing off");
         Assert.False(profile.antialiasing.enabled);
         string back = Play("run 1 Back");
         Assert.DoesNotContain("SettingsTitle", back);
         Assert.Contains("selected: PauseSettingsButton", back);
         Assert.Contains("scene 2", Play("run 1 Pause") + Deliver());
         Assert.False(Camera.main.GetComponent<PostProcessingBehaviour>().profile.antialiasing.enabled);
+        Assert.Contains("SensitivitySlider=8 ToggleCameraInverted=on", Play("run 1 Pause", "click PauseSettingsButton", "run 1 Back", "run 1 Pause"));
         float yaw = Camera.main.transform.eulerAngles.y;
         Play("run 10 Mouse_X=1");
-        Assert.InRange(Mathf.DeltaAngle(yaw, Camera.main.transform.eulerAngles.y), 47.5f, 48.5f);
+        Assert.InRange(Mathf.DeltaAngle(yaw, Camera.main.transform.eulerAngles.y), -48.5f, -47.5f);
         Assert.Empty(EngineHost.Errors);
     }
 
