@@ -1,6 +1,6 @@
 /*
  * Swaps this object for a spawned BrokenPieces copy at the same pose once a collision's impulse
- * magnitude reaches Rigidity, then plays the break sound through its own AudioSource.
+ * magnitude reaches Rigidity, then plays the break sound at its spot, at its AudioSource's volume.
  */
 using UnityEngine;
 
@@ -33,12 +33,9 @@ public class Breakable : MonoBehaviour
 		Vector3 v = gameObject.transform.position;
 		Quaternion r = gameObject.transform.rotation;
 		// Destroy takes effect at the end of the frame, so the lines below still run on this
-		// object.
+		// object; its AudioSource goes with it, so the sound plays on an object of its own.
 		Destroy (gameObject);
 		g.transform.SetPositionAndRotation (v, r);
-		var tmpClip = audio.clip;
-		audio.clip = sound;
-		audio.Play ();
-		audio.clip = tmpClip;
+		AudioSource.PlayClipAtPoint (sound, v, audio.volume);
 	}
 }

@@ -256,16 +256,18 @@ public class ClimbingManager : MonoBehaviour
     public bool goToNextPoint(Vector3 playerPos, Vector3 direction)
     {
         // A step is tried on the current source first, and a source switch is tried only after
-        // that step succeeds. After a switch the step is redone on the new source and its result
-        // is returned, so setNextNode may run twice in one call.
+        // that step succeeds. After a switch the step is redone on the new source, so setNextNode
+        // may run twice in one call; when the new source has no clear path, the old source stays,
+        // with the goal the first step set on it.
         bool pointFound = goToNextPointOnSameSource(playerPos, direction);
 
         if (pointFound)
         {
+            ClimbingSource previousSource = currentSource;
             bool changedSource = changeClimbingSource();
-            if (changedSource)
+            if (changedSource && !goToNextPointOnSameSource(playerPos, direction))
             {
-                return goToNextPointOnSameSource(playerPos, direction);
+                currentSource = previousSource;
             }
             return true;
         }

@@ -114,8 +114,8 @@ public class ClimbingSource : MonoBehaviour {
     /// <summary>
     /// Builds the grid from the corner found by findTopLeftPoint. Row 0 starts at that corner, each
     /// later row lies one pointDistance further along -up and each column one pointDistance along
-    /// -right. With 3 steps right and 2 steps up measured, the counts become 6 and 4, so the grid
-    /// is 4 rows of 6 points.
+    /// -right. With 3 steps right and 2 steps up measured, the counts become 7 and 5, so the grid
+    /// is 5 rows of 7 points.
     /// </summary>
     private bool createPointsUsingCorners() {
         Vector3 topLeftPoint = Vector3.zero;
@@ -177,16 +177,18 @@ public class ClimbingSource : MonoBehaviour {
         }
 
         // Doubles the step counts measured from the parent's position, so the grid extends that
-        // far again past the start point along -right and -up.
-        xCount = xCount * 2;
-        yCount = yCount * 2;
+        // far again past the start point along -right and -up, and counts the start point's own
+        // column and row.
+        xCount = xCount * 2 + 1;
+        yCount = yCount * 2 + 1;
 
         return true;
     }
     
     /// <summary>
-    /// Removes four points from each end of every row, so a row of 12 keeps 4. Each row needs at
-    /// least eight points, because every pass indexes the first and last entries.
+    /// Removes four points from each end of every row, so a row of 13 keeps 5. Every pass indexes
+    /// the first and last entries, so a shorter row is trimmed only while it holds two points or
+    /// more: a row of 5 keeps its middle point.
     /// </summary>
     private void deleteExtraPoints() {
         if (disableDeletion) {
@@ -195,7 +197,7 @@ public class ClimbingSource : MonoBehaviour {
         int numDeleteLength = 2 * 2;
 
         for (int i = 0; i < points.Count; i++) {
-            for (int j = 0; j < numDeleteLength; j++) {
+            for (int j = 0; j < numDeleteLength && points[i].Count > 1; j++) {
                 // Remove deletes the first equal entry, which is the one just indexed, since grid
                 // points in a row are distinct.
                 points[i].Remove(points[i][0]);

@@ -15,9 +15,9 @@ public class CollectableScript : MonoBehaviour
             int identityNumber = 0;
             if (identityNumStartIndex != -1) {
                 identityNumStartIndex += 1;
-                // Reads exactly one character after the first "(" in the object's name as the
-                // identity; a name with no "(" gives 0.
-                identityNumber = int.Parse(gameObject.name.Substring(identityNumStartIndex, 1));
+                // Reads the number between the first "(" in the object's name and the ")" after it
+                // as the identity; a name with no "(" gives 0.
+                identityNumber = int.Parse(gameObject.name.Substring(identityNumStartIndex, gameObject.name.IndexOf(")", identityNumStartIndex) - identityNumStartIndex));
             }
             Managers.Instance.CollectionsManager.collected(identityNumber);
             

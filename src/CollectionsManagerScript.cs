@@ -70,21 +70,27 @@ public class CollectionsManagerScript : MonoBehaviour
             int identityNumber = 0;
             if (identityNumStartIndex != -1) {
                 identityNumStartIndex += 1;
-                identityNumber = int.Parse(name.Substring(identityNumStartIndex, 1));
+                identityNumber = int.Parse(name.Substring(identityNumStartIndex, name.IndexOf(")", identityNumStartIndex) - identityNumStartIndex));
             }
             
             // set the object to not active if it's already been collected. otherwise, show it
             bool collectionState = collectedState[identityNumber];
             bool setActiveTo = !collectionState;
-            // Hidden when collected and shown otherwise; a missing object makes col null and this
-            // call throws.
-            col.SetActive(setActiveTo);
+            // Hidden when collected and shown otherwise; a scene without the object (the main
+            // menu) has nothing to hide.
+            if (col != null) {
+                col.SetActive(setActiveTo);
+            }
         }
-        // An empty hatName means no hat has been obtained.
+        // An empty hatName means no hat has been obtained; a scene without that hat has none to
+        // put on.
         if (hatName != string.Empty) {
             Debug.LogError("hat name is "+hatName);
             Debug.LogError("is hatname ''? "+hatName.Equals(string.Empty));
-            GameObject.Find(hatName).GetComponent<HatCollectionScript>().putOnHat();
+            GameObject hat = GameObject.Find(hatName);
+            if (hat != null) {
+                hat.GetComponent<HatCollectionScript>().putOnHat();
+            }
         }
     }
 

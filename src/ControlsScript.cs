@@ -17,8 +17,8 @@ public class ControlsScript : MonoBehaviour
     {
         ControlPanel.SetActive(false);
         // The first Button in the panel's hierarchy becomes the exit button that is selected when
-        // the panel opens.
-        exit = ControlPanel.GetComponentsInChildren<Button>()[0];
+        // the panel opens; the panel is hidden by now, so inactive ones are searched too.
+        exit = ControlPanel.GetComponentsInChildren<Button>(true)[0];
     }
 
     // Update is called once per frame

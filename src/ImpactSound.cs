@@ -33,12 +33,12 @@ public class ImpactSound : PlaySound {
             Debug.Log("FallOver Velocity for " + gameObject.name + ": " + GetComponent<Rigidbody>().velocity.magnitude);
         }
 		if (SoundsForFallOver.Count > 0 && FalloverVelocityTheshold != 0) {
-			if (GetComponent<Rigidbody> ().velocity.magnitude >= FalloverVelocityTheshold) {
+			if (!played && GetComponent<Rigidbody> ().velocity.magnitude >= FalloverVelocityTheshold) {
 
 				if(AlertsAI) {
 					AlertAI ();
 				}
-
+				played = true;
 				source.PlayOneShot (GetRandomClip (SoundsForFallOver),GetVolume(Managers.Instance.PlayerManager.Player));
 			}
 		}

@@ -178,7 +178,7 @@ public class InputController : MonoBehaviour
                     Camera.main.transform.localPosition = Vector3.zero;
                     Camera.main.transform.localRotation = Quaternion.Euler(0, 0, 180.0f);
                 }
-                blockCameraPanel.GetComponent<UnityEngine.UI.Image>().color = Color.Lerp(new Color(0, 0, 0, 1), new Color(0, 0, 0, 0), Time.fixedDeltaTime * 20f);
+                blockCameraPanel.GetComponent<UnityEngine.UI.Image>().color = Color.Lerp(blockCameraPanel.GetComponent<UnityEngine.UI.Image>().color, new Color(0, 0, 0, 0), Time.fixedDeltaTime * 20f);
             }
         }
         else

@@ -27,7 +27,7 @@ public class OldRoombaAi : MonoBehaviour
         if (targetDirection.magnitude < 10 && interval < 60)
         {
             targetDirection.y = 0;
-            transform.Translate(targetDirection.x * Time.deltaTime * speed, 0, targetDirection.z * Time.deltaTime * speed); 
+            transform.Translate(targetDirection.x * Time.deltaTime * speed, 0, targetDirection.z * Time.deltaTime * speed, Space.World); 
         }
 
 

@@ -7,7 +7,7 @@ public class RandomAnimationTransition : StateMachineBehaviour
 
     public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        if (ChanceOfTransistion < Random.value)
+        if (Random.value < ChanceOfTransistion)
         {
             animator.SetTrigger(TriggerName);
         }

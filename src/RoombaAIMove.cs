@@ -78,9 +78,8 @@ public class RoombaAIMove : MonoBehaviour
                 }
                 else // Roomba.CREEPY
                 {
-                    Transform rotater = Instantiate(transform);
-                    rotater.RotateAround(rotationCenter.position, transform.up, randomAngle);
-                    goalRotation = rotater.rotation;
+                    // the rotation RotateAround would give, worked out without spawning a copy of the roomba
+                    goalRotation = Quaternion.AngleAxis(randomAngle, transform.up) * transform.rotation;
                 }
 
                 lerpT = 0;

@@ -127,7 +127,7 @@ public class RoombaReactions : MonoBehaviour
             }
             else // Roomba.CREEPY
             {
-                if (detector.GetComponent<SkinnedMeshRenderer>().material.Equals(Red))
+                if (detector.GetComponent<SkinnedMeshRenderer>().sharedMaterial.Equals(Red))
                 {
                     detector.GetComponent<SkinnedMeshRenderer>().material = Grey;
                 }

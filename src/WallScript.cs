@@ -29,7 +29,7 @@ public class WallScript : MonoBehaviour {
 		m_climbingWallChangeDirection = false;
 	}
 
-	void FixedUpdate () {
+	void Update () {
 		print (m_climbingWallChangeDirection);
 		if (playerProximity == Proximity.inside) {
 			if ((UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.GetButtonDown ("Interact") && player.GetComponent<CharacterController> ().m_climbingWall == false) || m_climbingWallChangeDirection == true) {

@@ -55,7 +55,7 @@ public class eatable : MonoBehaviour
     void Update()
     {
         bool buttonPressed = InputController.controlsManager.GetButtonDown(ControlsManager.ButtonType.Interact);
-        if (playerProximity == Proximity.inside && buttonPressed && !playerIsOnTop() )
+        if (playerProximity == Proximity.inside && buttonPressed && !playerIsOnTop() && !hasThisObjectBeenEaten)
         {
             characterControllerScript.m_rolling = true;
             hasThisObjectBeenEaten = true;       
@@ -67,7 +67,7 @@ public class eatable : MonoBehaviour
             Debug.LogWarning("Can eat");
             characterControllerScript.canEat = true;
         }    
-        else
+        else if (playerProximity == Proximity.inside)
         {
             Debug.LogWarning("Can't eat, inside: " + playerProximity + " not rolling: " + !(characterControllerScript.m_rolling));
             characterControllerScript.canEat = false;
@@ -121,6 +121,7 @@ public class eatable : MonoBehaviour
     void OnTriggerExit(Collider other) {
         if (other == playerCollider) {
           playerProximity = Proximity.outside;
+          characterControllerScript.canEat = false;
         }
     }
 

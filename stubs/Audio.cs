@@ -1,6 +1,7 @@
 // Stand-in for Unity's audio: AudioClip (a name and a length), AudioSource (plays nothing, but keeps
 // what it would play and how loud in AudioSource.Played, and is "playing" while the clip's length runs
-// in unscaled time, or until Stop when looping) and AudioListener.pause.
+// in unscaled time, or until Stop when looping; PlayClipAtPoint plays from an object of its own) and
+// AudioListener.pause.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -57,6 +58,18 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
         {
             Record(clip, volume * volumeScale);
+        }
+
+        // Plays the clip from a new object at the point, which is removed once the clip has run.
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f)
+        {
+            GameObject shot = new GameObject("One shot audio");
+            shot.transform.position = position;
+            AudioSource source = shot.AddComponent<AudioSource>();
+            source.clip = clip;
+            source.volume = volume;
+            source.Play();
+            Object.Destroy(shot, clip.length);
         }
 
         void Record(AudioClip played, float loudness)

@@ -142,19 +142,19 @@ namespace UnityEngine
         public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c)); }
         public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 
-        public T[] GetComponentsInChildren<T>()
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             List<T> found = new List<T>();
-            Collect(this, found);
+            Collect(this, found, includeInactive);
             return found.ToArray();
         }
 
-        static void Collect<T>(GameObject go, List<T> found)
+        static void Collect<T>(GameObject go, List<T> found, bool includeInactive)
         {
             found.AddRange(go.components.OfType<T>());
             foreach (Transform child in go.transform.children.ToList())
             {
-                if (child.gameObject.activeSelf) Collect(child.gameObject, found);
+                if (includeInactive || child.gameObject.activeSelf) Collect(child.gameObject, found, includeInactive);
             }
         }
 
@@ -335,7 +335,11 @@ namespace UnityEngine
             position += TransformDirection(translation);
         }
 
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
+        public void Translate(float x, float y, float z, Space relativeTo = Space.Self)
+        {
+            if (relativeTo == Space.World) position += new Vector3(x, y, z);
+            else Translate(new Vector3(x, y, z));
+        }
 
         public void Rotate(Vector3 axis, float angle)
         {
@@ -480,6 +484,8 @@ namespace UnityEngine
     }
 
     public enum RuntimePlatform { WindowsPlayer, WindowsEditor, LinuxPlayer }
+
+    public enum Space { World, Self }
 
     public static class Application
     {

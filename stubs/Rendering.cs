@@ -30,6 +30,9 @@ namespace UnityEngine
                 materials = list;
             }
         }
+
+        // The material as assigned; with no copies made, the same as material.
+        public Material sharedMaterial { get { return material; } }
     }
 
     public class MeshRenderer : Renderer

@@ -129,6 +129,7 @@ public class JobTests
         Assert.False(SceneCounter.cameraPanningRightNow);
         Assert.Contains("Eat it with <sprite=12>", Play("run 1 InteractMac", "run 80"));
         Assert.Contains("CommandPrompt: move <sprite=1>", Play("run 1 Interact", "run 1 Jump", "run 1"));
+        UnityEngine.Object.Instantiate(GameObject.Find("BLUE_CUBE")).transform.position = Spot(-20f, -20f);
         Assert.Contains("CommandPrompt: eat <sprite=5>", Play("run 70 Vertical=1"));
         Assert.Contains("rolling eaten", Play("run 1 Interact", "run 30"));
         Assert.Contains("CommandPrompt: roll", Play("run 10 Vertical=-1"));
@@ -214,6 +215,7 @@ public class JobTests
         Assert.Contains("GameOverText", Play("run 200"));
         Assert.Empty(EngineHost.Errors);
         Assert.StartsWith("scene 0", Play("click GameOverMainMenuButton"));
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]
@@ -223,6 +225,7 @@ public class JobTests
         GameObject roomba = GameObject.Find("Roomba"), old = GameObject.Find("OldRoomba");
         Vector3 start = roomba.transform.position;
         float gap = Vector3.Distance(old.transform.position, Teddy.transform.position);
+        old.transform.rotation = Quaternion.Euler(0, 45, 0);
         Assert.Contains("sound Roomba roomba_hum", Play("run 60"));
         Assert.True(roomba.transform.eulerAngles.y > 5f && Vector3.Distance(roomba.transform.position, start) < 1e-4f, "turns first");
         Assert.True(Vector3.Distance(old.transform.position, Teddy.transform.position) < gap / 2f, "the old roomba drifts to Teddy");
@@ -274,12 +277,12 @@ public class JobTests
         float y = Teddy.transform.position.y;
         Assert.Contains("sound Teddy suction_on 0.10", Play("run 40 Vertical=1"));
         Assert.True(Teddy.transform.position.y > y + 1.5f, "climbs up");
-        Play("run 60 Horizontal=-1");
+        Play("run 70 Horizontal=-1");
         Assert.Equal("ClimbingSourceB", climbing.currentSource.name);
         Assert.True(Teddy.transform.position.z > Spot(0, 3f).z, "crossed to B");
         Assert.EndsWith("grounded active", Last(Play("run 1 Jump", "run 40"), "teddy:"));
         Assert.Contains("climbing", Last(Play("run 10 Horizontal=1"), "teddy:"));
-        Assert.EndsWith("grounded active", Last(Play("run 30 Vertical=-1"), "teddy:"));
+        Assert.EndsWith("grounded active", Last(Play("run 60 Vertical=-1"), "teddy:"));
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -407,6 +410,7 @@ public class JobTests
         Assert.Contains("PickupPrompt: Press E to Drop", Play("run 55 Horizontal=-1 Vertical=-1", "run 1 e", "run 1 e", "run 30", "run 1 e"));
         Play("run 25 Jump", "run 1 e", "run 40");
         Assert.True(chair.mass == 50f && GameObject.Find("Vase") == null && GameObject.Find("VaseBroken(Clone)") != null, "dropped from a jump the vase breaks");
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), s => s.isPlaying && s.clip != null && s.clip.name == "vase_break");
         Teddy.transform.position = Spot(0, 0);
         Assert.Contains("ControlsPromptText: Move: WASD", Play("run 115 Horizontal=-1"));
         Assert.True(GameObject.Find("CreepyDoll").GetComponent<StateController>().Completed);

@@ -306,21 +306,33 @@ public class RuleTests
     public void ClimbingGridsAndStepsAcrossLinkedWalls()
     {
         StartLevel(3, missions: false);
+        // A wall 1 m wide, far south of the others: too narrow for the usual trim.
+        GameObject narrowWall = new GameObject("NarrowWall");
+        narrowWall.transform.position = At(5.1f, 2f, -12f);
+        narrowWall.AddComponent<BoxCollider>().size = new Vector3(0.2f, 4f, 1f);
+        ClimbingSource narrow = new GameObject("NarrowSource").AddComponent<ClimbingSource>();
+        narrow.transform.SetParent(narrowWall.transform);
+        narrow.transform.localPosition = Vector3.zero;
+        narrow.transform.localRotation = Quaternion.Euler(0, -90, 0);
         Run("run 2");
         ClimbingSource a = Find<ClimbingSource>("ClimbingSourceA"), b = Find<ClimbingSource>("ClimbingSourceB");
 
         // Each 4 m wall (face at x 5, A at z -2..2, B at z 2..6): from 0.4 m off its centre the
-        // search walks 6 steps of 0.3 m north and 6 up to the corner, doubles them to 12 rows of 12,
-        // then trims 4 points off each end of every row.
+        // search walks 6 steps of 0.3 m north and 6 up to the corner, doubles them and counts the
+        // start's own to 13 rows of 13, then trims 4 points off each end of every row.
         foreach (var wall in new[] { (a, 0f), (b, 4f) })
         {
             ClimbingSource source = wall.Item1;
             Near(Vector3.right, source.climbingDirection);
-            Assert.Equal(12, source.points.Count);
-            Assert.All(source.points, row => Assert.Equal(4, row.Count));
+            Assert.Equal(13, source.points.Count);
+            Assert.All(source.points, row => Assert.Equal(5, row.Count));
             Near(At(4.7f, 3.8f, wall.Item2 + 0.6f), source.points[0][0]);
-            Near(At(4.7f, 0.5f, wall.Item2 - 0.3f), source.points[11][3]);
+            Near(At(4.7f, 0.2f, wall.Item2 - 0.6f), source.points[12][4]);
         }
+        // The narrow wall: 1 step north, so rows of 3, trimmed down to the middle point.
+        Assert.Equal(13, narrow.points.Count);
+        Assert.All(narrow.points, row => Assert.Single(row));
+        Near(At(4.7f, 0.2f, -12f), narrow.points[12][0]);
 
         // Walking east into A (along z 0) starts a climb at its nearest point: bottom row, z 0.
         ClimbingManager climbing = Managers.Instance.ClimbingManager;
@@ -329,19 +341,29 @@ public class RuleTests
         Run("run 20");
         Assert.True(teddy.m_climbingWall);
         Assert.Same(a, climbing.currentSource);
-        Assert.Equal(11, climbing.goalNodeIndices.x);
+        Assert.Equal(12, climbing.goalNodeIndices.x);
         Assert.Equal(2, climbing.goalNodeIndices.y);
-        Near(At(4.7f, 0.5f, 0), Teddy.transform.position);
+        Near(At(4.7f, 0.2f, 0), Teddy.transform.position);
 
         // One step: a frame to choose the next point 0.3 m up, five to climb there at 3 m/s.
         Run("run 6 Vertical=1");
-        Near(a.points[10][2], Teddy.transform.position);
+        Near(a.points[11][2], Teddy.transform.position);
 
         // Top edge (no source above): he stays on A's top row.
         Run("run 100 Vertical=1");
         Assert.Same(a, climbing.currentSource);
         Near(a.points[0][2], Teddy.transform.position);
         Assert.True(teddy.m_climbingWall);
+
+        // Left edge with a shelf across the way to B: no clear path there, so he stays on A, at its
+        // left end.
+        GameObject shelf = new GameObject("Shelf");
+        shelf.transform.position = At(4.7f, 3.8f, 2f);
+        shelf.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 0.2f);
+        Run("run 30 Horizontal=-1");
+        Assert.Same(a, climbing.currentSource);
+        Near(a.points[0][0], Teddy.transform.position);
+        UnityEngine.Object.Destroy(shelf);
 
         // Left edge: on to B (A.left) and along it to its own left end, where there is no more.
         Run("run 150 Horizontal=-1");
@@ -351,11 +373,11 @@ public class RuleTests
         // Right edge of B: back on to A (B.right), to A's right end.
         Run("run 200 Horizontal=1");
         Assert.Same(a, climbing.currentSource);
-        Near(a.points[0][3], Teddy.transform.position);
+        Near(a.points[0][4], Teddy.transform.position);
 
-        // Bottom edge with nothing below: 11 steps down, then down once more lets go.
-        Run("run 66 Vertical=-1");
-        Near(a.points[11][3], Teddy.transform.position);
+        // Bottom edge with nothing below: 12 steps down, then down once more lets go.
+        Run("run 72 Vertical=-1");
+        Near(a.points[12][4], Teddy.transform.position);
         Assert.True(teddy.m_climbingWall);
         Run("run 1 Vertical=-1");
         Assert.False(teddy.m_climbingWall);
@@ -375,6 +397,11 @@ public class RuleTests
         Assert.Equal(3, collections.totalNumberOfCollectables());
         Assert.Null(GameObject.Find("Collectable (2)"));
 
+        // A two-digit identity, as in a level of ten or more: touched as "(13)", it counts as 13.
+        GameObject.Find("Collectable (3)").name = "Collectable (13)";
+        Run("run 40 Horizontal=-1");
+        Assert.Equal(2, collections.getCollected());
+
         // The level loads again (restart): the kept manager hides identity 2 and shows 1 and 3.
         Managers.Instance.GameManager.gameOver();
         Run("run 1");
@@ -382,7 +409,7 @@ public class RuleTests
         Assert.False(all.Find("Collectable (2)").gameObject.activeSelf);
         Assert.True(all.Find("Collectable (1)").gameObject.activeSelf);
         Assert.True(all.Find("Collectable (3)").gameObject.activeSelf);
-        Assert.Equal(1, collections.getCollected());
+        Assert.Equal(2, collections.getCollected());
     }
 
     // ---- 6. HatCollectionScript ----
@@ -456,6 +483,15 @@ public class RuleTests
         book.GetComponent<Rigidbody>().velocity = Vector3.zero;
         Run("run 60");
         Near(Vector3.right, roomba.forward);
+
+        // Sliding on along the floor above its fall-over threshold, the vase plays its fall-over
+        // sound once, not at every step of the contact.
+        ImpactSound vase = Find<ImpactSound>("Vase");
+        vase.SoundsForFallOver.Add(new AudioClip("vase_topple", 0.5f));
+        vase.FalloverVelocityTheshold = 1f;
+        vase.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 1.5f);
+        string topple = Assert.Single(Run("run 10").Split('\n'), line => line.Contains("vase_topple"));
+        Assert.DoesNotContain(" x", topple);
     }
 
     // ---- 8. SpriteTranslator by device ----
@@ -543,5 +579,46 @@ public class RuleTests
         Assert.Equal(0f, sight.PercentDetected);
         Assert.Equal(RoombaReactions.RoombaState.Aggressive, reactions.state);
         Assert.False(move.canMove);
+    }
+
+    // ---- 10. RoombaAIMove when stuck ----
+
+    [Fact]
+    public void CreepyRoombaTurnsAwayFromTheFenceWithoutCopiesOfItself()
+    {
+        // The roomba made creepy (a skinned detector, turning about its centre) drives into its
+        // fence's triggers and turns away each time it has been stuck there for 50 steps.
+        StartLevel(2, missions: false);
+        RoombaReactions reactions = Find<RoombaReactions>("Roomba");
+        reactions.roombaType = RoombaReactions.RoombaType.Creepy;
+        reactions.detector.AddComponent<SkinnedMeshRenderer>();
+        Transform roomba = reactions.transform;
+        // Its first heading is at most 180 degrees off, so turning more than that takes a turn away.
+        float yaw = 0, turned = 0;
+        for (int i = 0; i < 80; i++)
+        {
+            Run("run 10");
+            turned += Mathf.Abs(Mathf.DeltaAngle(yaw, roomba.eulerAngles.y));
+            yaw = roomba.eulerAngles.y;
+        }
+        Assert.True(turned > 180f, "turned " + turned);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<RoombaAIMove>());
+    }
+
+    // ---- 11. RandomAnimationTransition ----
+
+    [Fact]
+    public void RandomTransitionFiresAtItsChance()
+    {
+        // On the creepy doll: at the default chance of 0 it never sets its trigger, at 1 at once.
+        StartLevel(1, missions: false);
+        Animator doll = Find<Animator>("CreepyDoll");
+        RandomAnimationTransition transition = ScriptableObject.CreateInstance<RandomAnimationTransition>();
+        transition.TriggerName = "Twitch";
+        for (int i = 0; i < 100; i++) { transition.OnStateUpdate(doll, new AnimatorStateInfo(), 0); }
+        Assert.DoesNotContain("doll_giggle", Run("run 1"));
+        transition.ChanceOfTransistion = 1;
+        transition.OnStateUpdate(doll, new AnimatorStateInfo(), 0);
+        Assert.Contains("sound CreepyDoll doll_giggle", Run("run 1"));
     }
 }
