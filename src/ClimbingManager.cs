@@ -317,14 +317,14 @@ public class ClimbingManager : MonoBehaviour
         // Debug drawing of the player's capsule scaled by its lossy scale: radius by the larger of
         // |x| and |z|, half-height by |y|. Radius 0.5 and height 2 at scale (2,1,3) give radius
         // 1.5 and ends 1 unit above and below the center.
-        CapsuleCollider _capsule = characterController.m_Capsule;
+        CapsuleCollider capsule = characterController.m_Capsule;
         Vector3 lossyScale = player.transform.lossyScale;
-        float num1 = Mathf.Max(Mathf.Abs(lossyScale.x), Mathf.Abs(lossyScale.z));
-        float num2 = _capsule.radius * num1;
-        float num3 = _capsule.height * Mathf.Abs(lossyScale.y) * 0.5f;
-        Vector3 vector3_1 = _capsule.bounds.center + player.transform.up * num3;
-        Vector3 vector3_2 = _capsule.bounds.center - player.transform.up * num3;
-        DebugExtension.DebugCapsule(vector3_1, vector3_2, color, num2, 5, true);
+        float radiusScale = Mathf.Max(Mathf.Abs(lossyScale.x), Mathf.Abs(lossyScale.z));
+        float radius = capsule.radius * radiusScale;
+        float halfHeight = capsule.height * Mathf.Abs(lossyScale.y) * 0.5f;
+        Vector3 top = capsule.bounds.center + player.transform.up * halfHeight;
+        Vector3 bottom = capsule.bounds.center - player.transform.up * halfHeight;
+        DebugExtension.DebugCapsule(top, bottom, color, radius, 5, true);
     }
 
     private bool pathIsClear(Vector3 playerPos, Vector3 goalPos)
