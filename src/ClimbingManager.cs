@@ -483,7 +483,6 @@ public class ClimbingManager : MonoBehaviour
     /// </summary>
     private float closestCornerDistance(Vector3 position, List<Vector3> corners)
     {
-        Vector3 closestCorner = new Vector3();
         float shortestDistance = float.MaxValue;
         foreach (var corner in corners)
         {
@@ -492,7 +491,6 @@ public class ClimbingManager : MonoBehaviour
             if (distance < shortestDistance)
             {
                 shortestDistance = distance;
-                closestCorner = corner;
             }
         }
         return shortestDistance;

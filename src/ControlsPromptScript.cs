@@ -53,7 +53,6 @@ public class ControlsPromptScript : MonoBehaviour
         // Reactivated on every stay callback, so the box comes back right after an exit if the
         // player is still inside.
         if (other == player.GetComponent<Collider>()) {
-            bool active = dialogueBox.activeSelf;
             dialogueBox.SetActive(true);
         }    
     }

@@ -144,7 +144,7 @@ public class DetectPlayer : MonoBehaviour {
         // 30 with the first and third visible give 70, and the method returns 0.7. The sum stops
         // once it reaches 100.
         foreach (WeightedDetectionTarget wdt in detectionTargets) {
-            Vector3 target = wdt.target.position; ;
+            Vector3 target = wdt.target.position;
             if (rayCastIgnorePlayer(target)) {
                 sumPercentages += wdt.weight;
             }

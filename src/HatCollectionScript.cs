@@ -58,7 +58,7 @@ public class HatCollectionScript : MonoBehaviour
 
     private void OnCollisionEnter(Collision other)
     {
-        if ((GameObject)other.gameObject == Managers.Instance.PlayerManager.Player)
+        if (other.gameObject == Managers.Instance.PlayerManager.Player)
         {
             Debug.Log("Collision has happened");
 

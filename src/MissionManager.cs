@@ -70,7 +70,7 @@ public class MissionManager : MonoBehaviour
 
         if (textFile != null)
         {
-            textLines = (textFile.text.Split('\n'));
+            textLines = textFile.text.Split('\n');
         }
         blueCube = FindObjectOfType<CPC_CameraPath>();
 
@@ -131,7 +131,6 @@ public class MissionManager : MonoBehaviour
 
     private void updateText()
     {
-        int tmp = SceneCounter.textLineCounter - 1;
         Debug.Log("LINE COUNTER: " + SceneCounter.textLineCounter);
         Debug.Log("LINE CHANGE: " + SceneCounter.lineChange);
         Debug.Log("CURRENT DIALOG " + currentDialogue);

@@ -40,7 +40,7 @@ public class PushScript : MonoBehaviour
     {
         RaycastHit hitInfo;
         bool sendRayResult = Physics.Raycast(player.transform.position + Vector3.up * 0.1f, Vector3.down, out hitInfo, m_GroundCheckDistance);
-        if (sendRayResult && ((hitInfo.collider.gameObject).Equals(transform.parent.gameObject)))
+        if (sendRayResult && hitInfo.collider.gameObject.Equals(transform.parent.gameObject))
         {
             return true;
         }
