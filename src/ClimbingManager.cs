@@ -146,10 +146,10 @@ public class ClimbingManager : MonoBehaviour
         {
             // With two sources, the one whose climbingDirection is nearer in angle to the player's
             // facing wins: 20° against 160° picks the first, and equal angles pick the second.
-            float dotUp = Mathf.Abs(Vector3.Angle(player.transform.forward, wallSources[0].climbingDirection));
-            float dotDown = Mathf.Abs(Vector3.Angle(player.transform.forward, wallSources[1].climbingDirection));
+            float angleToFirstSource = Mathf.Abs(Vector3.Angle(player.transform.forward, wallSources[0].climbingDirection));
+            float angleToSecondSource = Mathf.Abs(Vector3.Angle(player.transform.forward, wallSources[1].climbingDirection));
 
-            if (dotUp < dotDown)
+            if (angleToFirstSource < angleToSecondSource)
             {
                 currentSource = wallSources[0];
 

@@ -144,22 +144,21 @@ public class ClimbingSource : MonoBehaviour {
 
     /// <summary>
     /// Starts wallOffset in front of the parent's position and walks +right, then +up, while the
-    /// next step still passes validPoint. The out value named topRight is the corner that
-    /// createPointsUsingCorners uses as its top left. Each walk stops after more than 1000 steps
-    /// and reports failure.
+    /// next step still passes validPoint. Each walk stops after more than 1000 steps and reports
+    /// failure.
     /// </summary>
-    private bool findTopLeftPoint(out Vector3 topRight, out int xCount, out int yCount) {
-        topRight = this.transform.parent.position + this.transform.forward * ClimbingManager.wallOffset;
+    private bool findTopLeftPoint(out Vector3 topLeftPoint, out int xCount, out int yCount) {
+        topLeftPoint = this.transform.parent.position + this.transform.forward * ClimbingManager.wallOffset;
 
         xCount = 0;
         yCount = 0;
-        if (!validPoint(topRight)) {
+        if (!validPoint(topLeftPoint)) {
             Debug.LogError("First Point is invalid! " + this.name + " " + this.transform.parent.name);
             return false;
         }
     
-        while (validPoint(topRight + ClimbingManager.pointDistance * this.transform.right)) {
-            topRight = topRight + ClimbingManager.pointDistance * this.transform.right;
+        while (validPoint(topLeftPoint + ClimbingManager.pointDistance * this.transform.right)) {
+            topLeftPoint = topLeftPoint + ClimbingManager.pointDistance * this.transform.right;
             xCount += 1;
             if (xCount > 1000) {
                 Debug.LogError("Went on for too long");
@@ -167,8 +166,8 @@ public class ClimbingSource : MonoBehaviour {
             }
         }
 
-        while (validPoint(topRight + ClimbingManager.pointDistance * this.transform.up)) {
-            topRight = topRight + ClimbingManager.pointDistance * this.transform.up;
+        while (validPoint(topLeftPoint + ClimbingManager.pointDistance * this.transform.up)) {
+            topLeftPoint = topLeftPoint + ClimbingManager.pointDistance * this.transform.up;
             yCount += 1;
             if (yCount > 1000) {
                 Debug.LogError("Went on for too long");
