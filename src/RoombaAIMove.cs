@@ -76,7 +76,7 @@ public class RoombaAIMove : MonoBehaviour
                 {
                     goalRotation = transform.rotation * Quaternion.Euler(0, randomAngle, 0);
                 }
-                else // Roomba.CREEPY
+                else // RoombaType.Creepy
                 {
                     // the rotation RotateAround would give, worked out without spawning a copy of the roomba
                     goalRotation = Quaternion.AngleAxis(randomAngle, transform.up) * transform.rotation;

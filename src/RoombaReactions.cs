@@ -59,7 +59,7 @@ public class RoombaReactions : MonoBehaviour
         }
         else
         {
-            // RoombaReactions.ROOMBA.CREEPY
+            // RoombaReactions.RoombaType.Creepy
             if (rotationCenter == null) { Debug.LogError("Rotation center object not set!"); }
         }
         detectPlayer = GetComponent<DetectPlayer>();
@@ -125,7 +125,7 @@ public class RoombaReactions : MonoBehaviour
                     detector.GetComponent<MeshRenderer>().material = Red;
                 }
             }
-            else // Roomba.CREEPY
+            else // RoombaType.Creepy
             {
                 if (detector.GetComponent<SkinnedMeshRenderer>().sharedMaterial.Equals(Red))
                 {
@@ -142,7 +142,7 @@ public class RoombaReactions : MonoBehaviour
         {
             transform.Rotate(transform.up, Time.deltaTime * spinSpeed);
         }
-        else // Roomba.CREEPY
+        else // RoombaType.Creepy
         {
             transform.RotateAround(rotationCenter.position, transform.up, Time.deltaTime * spinSpeed);
         }
