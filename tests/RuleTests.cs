@@ -1,6 +1,6 @@
-// Tests of the rules the jobs rest on (issue 5, second bullet): each runs the game's own scripts in
-// a scene built by the example's builders, sets a few things up, runs frames and checks the result
-// against the scripts' own formulas.
+// Tests of the rules the jobs rest on: each runs the game's own scripts in a scene built by the
+// example's builders, sets a few things up, runs frames and checks the result against the
+// scripts' own formulas.
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -8,8 +8,6 @@ using Xunit;
 
 public class RuleTests
 {
-    const float Step = 0.02f;
-
     public RuleTests()
     {
         EngineHost.LogToConsole = false;
@@ -80,7 +78,7 @@ public class RuleTests
         Run("run 5");
         DetectPlayer adult = Find<DetectPlayer>("Adult");
         Assert.Equal(0f, adult.PercentDetected);
-        float slow = 0.4f * Step, quick = 2f * Step;
+        float slow = 0.4f * EngineHost.FrameStep, quick = 2f * EngineHost.FrameStep;
         Vector3 near = new Vector3(-8, 6, 0), far = new Vector3(-16, 12, 0), beyond = new Vector3(-16.8f, 12.6f, 0);
 
         // 60 degrees off a 30 degree cone: angle factor 1 - (60 - 30) / 100 = 0.7; at 10 m, half the
