@@ -5,8 +5,6 @@ public class HoldCamera : StateMachineBehaviour
 {
 
 
-    public HoldCamera() { }
-
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
         Managers.Instance.PlayerManager.Player.GetComponent<InputController>().DisableCamera();

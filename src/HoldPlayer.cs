@@ -7,8 +7,6 @@ public class HoldPlayer : StateMachineBehaviour
     public bool Destroy;
     public float Force;
 
-    public HoldPlayer() { }
-
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
         GameObject player = Managers.Instance.PlayerManager.Player;
